@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The scripts keep their state in statics, so no two tests run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts as a new run of the program would: the scripts' statics back at their first
+/// values, an empty preferences file, a fixed random seed. Run drives the example's host.
+/// </summary>
+public static class Fresh {
+	static readonly List<(FieldInfo, object)> firstValues = typeof(Room).Assembly.GetTypes()
+		.Where(t => !t.IsGenericTypeDefinition)
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+		.Where(f => !f.IsInitOnly && !f.IsLiteral && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+		.Select(f => (f, f.GetValue(null))).ToList();
+
+	public static void Start() {
+		foreach ((FieldInfo f, object value) in firstValues) f.SetValue(null, value);
+		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+		UnityEngine.Random.InitState(1);
+	}
+
+	static Host host;
+	static StringWriter output;
+
+	/// <summary>Builds the scene through the example's host, runs the commands, returns what it printed.</summary>
+	public static List<string> Run(string scene, params string[] commands) {
+		Start();
+		output = new StringWriter();
+		host = new Host(output);
+		host.Run(scene, new StringReader(""));
+		return More(commands, 0);
+	}
+
+	/// <summary>Runs more commands on the running scene; returns what they printed.</summary>
+	public static List<string> More(params string[] commands) {
+		return More(commands, output.GetStringBuilder().Length);
+	}
+
+	static List<string> More(string[] commands, int from) {
+		foreach (string c in commands) Assert.True(host.Do(c), c);
+		Assert.Empty(Engine.errors);
+		return output.ToString().Substring(from).Split('\n', StringSplitOptions.RemoveEmptyEntries).ToList();
+	}
+}
