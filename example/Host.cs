@@ -13,10 +13,13 @@ public class Host {
 	readonly TextWriter output;
 	List<string> lastLabels = new List<string>();
 
+	/// <summary>The scene's objects by name, as built.</summary>
+	public Dictionary<string, GameObject> objects;
+
 	public Host(TextWriter output) { this.output = output; }
 
 	public int Run(string scene, TextReader commands) {
-		Scenes.Build(scene, line => Print(line));
+		objects = Scenes.Build(scene, line => Print(line));
 		string command;
 		while ((command = commands.ReadLine()) != null) {
 			if (!Do(command.Trim())) {

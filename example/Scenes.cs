@@ -7,7 +7,7 @@ using UnityEngine;
 /// textures are blank placeholders with a size), then woken in the scene's order.
 /// </summary>
 public static partial class Scenes {
-	public static readonly List<string> names = new List<string> { "kaprekar" };
+	public static readonly List<string> names = new List<string> { "kaprekar", "building", "building1" };
 
 	/// <summary>Resets the loop, builds the scene, wakes it and returns its objects.</summary>
 	public static Dictionary<string, GameObject> Build(string scene, Action<string> onLog = null) {
@@ -16,6 +16,8 @@ public static partial class Scenes {
 		Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
 		switch (scene) {
 			case "kaprekar": Kaprekar(objects); break;
+			case "building": Building(objects); break;
+			case "building1": Building1(objects); break;
 			default: throw new ArgumentException("no scene " + scene);
 		}
 		return objects;

@@ -43,6 +43,16 @@ public static class Fresh {
 		return More(commands, output.GetStringBuilder().Length);
 	}
 
+	/// <summary>The running scene's object of that name.</summary>
+	public static GameObject Scene(string name) {
+		return host.objects[name];
+	}
+
+	/// <summary>The drawn object of that name, or null when none is drawn.</summary>
+	public static GameObject Drawn(string name) {
+		return Engine.Drawn().Find(go => go.name == name);
+	}
+
 	static List<string> More(string[] commands, int from) {
 		foreach (string c in commands) Assert.True(host.Do(c), c);
 		Assert.Empty(Engine.errors);

@@ -244,7 +244,7 @@ namespace UnityEngine {
 			for (Type t = from.GetType(); t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType) {
 				bool own = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if ((!own && !f.IsPublic) || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					if ((!own && !f.IsPublic) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), source, copy));
 				}
 			}
