@@ -6,7 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// Runs a scene's frames from commands, one a line: "wait S", "press KEY", "hold KEY [KEY...] S",
-/// "type TEXT" and "show". Prints each log line, the GUI labels whenever they change, and on show
+/// "type TEXT", "show" and "seed N"
+/// (seeds the random numbers). Prints each log line, the GUI labels whenever they change, and on show
 /// the drawn objects, each line behind the time.
 /// </summary>
 public class Host {
@@ -52,6 +53,9 @@ public class Host {
 					Frame(new[] { key }, new[] { key }, c.ToString());
 					Frame(new string[0], new string[0], "");
 				}
+				return true;
+			case "seed" when words.Length == 2:
+				UnityEngine.Random.InitState(int.Parse(words[1]));
 				return true;
 			case "show" when words.Length == 1:
 				foreach (GameObject go in Engine.Drawn()) {

@@ -43,6 +43,11 @@ public static class Fresh {
 		return More(commands, output.GetStringBuilder().Length);
 	}
 
+	/// <summary>Equal within the engine's 1e-5, as Vector3's == has it.</summary>
+	public static void Near(Vector3 expected, Vector3 actual) {
+		Assert.True(expected == actual, expected + " != " + actual);
+	}
+
 	/// <summary>The running scene's object of that name.</summary>
 	public static GameObject Scene(string name) {
 		return host.objects[name];
