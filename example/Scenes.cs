@@ -7,7 +7,7 @@ using UnityEngine;
 /// textures are blank placeholders with a size), then woken in the scene's order.
 /// </summary>
 public static partial class Scenes {
-	public static readonly List<string> names = new List<string> { "kaprekar", "building", "building1", "cretin" };
+	public static readonly List<string> names = new List<string> { "kaprekar", "building", "building1", "cretin", "hrok" };
 
 	/// <summary>Resets the loop, builds the scene, wakes it and returns its objects.</summary>
 	public static Dictionary<string, GameObject> Build(string scene, Action<string> onLog = null) {
@@ -19,6 +19,7 @@ public static partial class Scenes {
 			case "building": Building(objects); break;
 			case "building1": Building1(objects); break;
 			case "cretin": Cretin(objects); break;
+			case "hrok": Hrok(objects); break;
 			default: throw new ArgumentException("no scene " + scene);
 		}
 		return objects;

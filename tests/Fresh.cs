@@ -20,9 +20,9 @@ public static class Fresh {
 		.Where(f => !f.IsInitOnly && !f.IsLiteral && !typeof(Delegate).IsAssignableFrom(f.FieldType))
 		.Select(f => (f, f.GetValue(null))).ToList();
 
-	public static void Start() {
+	public static void Start(bool newPrefs = true) {
 		foreach ((FieldInfo f, object value) in firstValues) f.SetValue(null, value);
-		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+		if (newPrefs) PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
 		UnityEngine.Random.InitState(1);
 	}
 
@@ -31,7 +31,12 @@ public static class Fresh {
 
 	/// <summary>Builds the scene through the example's host, runs the commands, returns what it printed.</summary>
 	public static List<string> Run(string scene, params string[] commands) {
-		Start();
+		return Run(true, scene, commands);
+	}
+
+	/// <summary>As Run; with newPrefs false, the next run of the program, reading what the last one saved.</summary>
+	public static List<string> Run(bool newPrefs, string scene, params string[] commands) {
+		Start(newPrefs);
 		output = new StringWriter();
 		host = new Host(output);
 		host.Run(scene, new StringReader(""));
