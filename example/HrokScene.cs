@@ -2,11 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Scenes {
-	// Cheat strings and card names in ActivateCheat's numbering; no string is the start of another.
+	// Cheat strings and card names in ActivateCheat's numbering; no string is the start of another,
+	// and none holds a movement key (q, a, o, p, space).
 	static readonly string[] cheatStrings = {
-		"zxlives", "zxgod", "zxkey", "zxhead", "zxheels", "zxall", "zxwearhead", "zxwearheels", "zxcrash",
-		"zxroom0", "zxroom1", "zxroom2", "zxroom3", "zxroom4", "zxroom5", "zxroom6", "zxroom7", "zxroom8",
-		"zxslow", "zxone", "zxspring", "zxsprint", "zxshowdown", "zxclear" };
+		"zxlives", "zximmune", "zxkey", "zxskull", "zxheels", "zxeverything", "zxwithskull", "zxwithheels", "zxreset",
+		"zxlevel0", "zxlevel1", "zxlevel2", "zxlevel3", "zxlevel4", "zxlevel5", "zxlevel6", "zxlevel7", "zxlevel8",
+		"zxsluggish", "zxsinglelife", "zxbunny", "zxswift", "zxthecretin", "zxtidy" };
 	static readonly string[] cheatNames = {
 		"999 lives", "God mode", "Get the key", "Get the head", "Get the heels", "Everything", "Wear the head",
 		"Wear the heels", "Crash", "Room 0", "Room 1", "Room 2", "Room 3", "Room 4", "Room 5", "Room 6", "Room 7",

@@ -133,6 +133,6 @@ public class HrokRuleTests {
 		Assert.StartsWith("Cheat Codes (page 1 of 2):\n\n999 lives\nzxlives\n\n", Engine.labels[1]);
 		Assert.EndsWith("Get the heels\nzxheels\n\n", Engine.labels[1]);
 		Fresh.More("wait 10");
-		Assert.Equal("Cheat Codes (page 2 of 2):\n\nEverything\nzxall\n\nWear the head\nzxwearhead\n\n", Engine.labels[1]);
+		Assert.Equal("Cheat Codes (page 2 of 2):\n\nEverything\nzxeverything\n\nWear the head\nzxwithskull\n\n", Engine.labels[1]);
 	}
 }

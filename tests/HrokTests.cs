@@ -68,7 +68,7 @@ public class HrokTests {
 
 	[Fact]
 	public void HenryPushesBlocksRidesConveyorsAndMovingBlocksAndDissolvesBlocks() {
-		Play("type zxroom3", "wait 0.2");
+		Play("type zxlevel3", "wait 0.2");
 		Assert.Equal(3, Room.room);
 		Isom pushed = Room.AllIsoms.Find(i => i.item == "pushable block" && i.coords.x == 6.75f);
 		Fresh.More("hold left 0.6");
@@ -76,12 +76,12 @@ public class HrokTests {
 		Henry().Place(new Vector3(1, 1, 1.5f));
 		Fresh.More("wait 0.3");
 		Assert.True(Henry().coords.z > 1.5f, Henry().ToString());
-		Fresh.More("type zxroom1", "wait 0.2");
+		Fresh.More("type zxlevel1", "wait 0.2");
 		Isom lift = Find("moving block");
 		Henry().Place(lift.coords + new Vector3(0, 1, 0));
 		Fresh.More("wait 0.5");
 		Assert.True(lift.coords.y > 0 && Henry().coords.y == lift.coords.y + 1, lift + " " + Henry());
-		Fresh.More("type zxroom0", "wait 0.2");
+		Fresh.More("type zxlevel0", "wait 0.2");
 		Isom dissolving = Find("dissolving block");
 		Henry().Place(dissolving.coords + new Vector3(0, 1, 0));
 		Fresh.More("wait 0.1");
@@ -104,7 +104,7 @@ public class HrokTests {
 
 	[Fact]
 	public void WalkingOutThroughADoorLoadsTheRoomItNamesAtItsDoorBack() {
-		Play("type zxroom1", "wait 0.2");
+		Play("type zxlevel1", "wait 0.2");
 		Assert.Equal(new Vector3(7, 0, 5), Henry().coords);
 		Fresh.More("hold right 0.04", "wait 0.2");
 		Assert.Equal(0, Room.room);
@@ -115,7 +115,7 @@ public class HrokTests {
 
 	[Fact]
 	public void APickUpIsTakenThenKeptOnLeavingTheRoomAndOpensItsDoor() {
-		Play("type zxroom5", "wait 0.2");
+		Play("type zxlevel5", "wait 0.2");
 		AudioSource triumph = Fresh.Scene("game").GetComponents<AudioSource>()[1];
 		int played = triumph.plays;
 		Isom head = Find("head");
@@ -130,9 +130,9 @@ public class HrokTests {
 		Fresh.More("hold down 0.04", "wait 0.2");
 		Assert.Equal(3, Room.room);
 		Assert.True(HROKGame.gotHead);
-		Fresh.More("type zxroom2", "wait 0.2");
+		Fresh.More("type zxlevel2", "wait 0.2");
 		Assert.Equal(new[] { 2f, 2f }, Room.AllIsoms.FindAll(i => i.item == "door block").Select(i => i.coords.z));
-		Fresh.More("type zxroom6", "wait 0.2");
+		Fresh.More("type zxlevel6", "wait 0.2");
 		Isom heels = Find("heels");
 		Henry().Place(heels.coords + new Vector3(0, 0, -0.75f));
 		Fresh.More("wait 0.1");
@@ -142,14 +142,14 @@ public class HrokTests {
 
 	[Fact]
 	public void TouchingADeadlyThingCostsALifeAndTheLastLifeEndsTheGame() {
-		Play("type zxroom1", "hold right 0.04", "wait 0.2", "hold right 0.5");
+		Play("type zxlevel1", "hold right 0.04", "wait 0.2", "hold right 0.5");
 		Assert.Null(Henry());
 		Assert.NotNull(Find("death burst"));
 		Assert.Equal(5, HROKGame.lives);
 		Fresh.More("wait 1.5");
 		Assert.Equal(4, HROKGame.lives);
 		Assert.Equal(new Vector3(0, 0, 7), Henry().coords);
-		Fresh.More("type zxone", "hold right 0.5", "wait 1.6");
+		Fresh.More("type zxsinglelife", "hold right 0.5", "wait 1.6");
 		Assert.False(HROKGame.playing);
 		Assert.StartsWith("GAME OVER\nPress Return to play again\n\nPress R to redefine keys | Cheat Codes (page 1 of 1)", Labels());
 	}
@@ -158,12 +158,12 @@ public class HrokTests {
 	public void CheatsActAndTheUnlockedOnesAreSavedAndShownOnTheMenuInTheNextRun() {
 		Play("type zxlives");
 		Assert.Equal(999, HROKGame.lives);
-		Fresh.More("type zxroom4", "wait 0.2");
+		Fresh.More("type zxlevel4", "wait 0.2");
 		Assert.Equal(4, Room.room);
 		Fresh.More("press escape", "wait 0.2");
-		Assert.Equal("Press Return to start\n\nPress R to redefine keys | Cheat Codes (page 1 of 1):\n\nRoom 0\nzxroom0\n\nRoom 4\nzxroom4\n\n", Labels());
+		Assert.Equal("Press Return to start\n\nPress R to redefine keys | Cheat Codes (page 1 of 1):\n\nRoom 0\nzxlevel0\n\nRoom 4\nzxlevel4\n\n", Labels());
 		Assert.Equal("CheatCodesUnlocked=---------Y---Y----------", System.IO.File.ReadAllText(PlayerPrefs.path).Trim());
 		Fresh.Run(false, "hrok", "wait 6.1");
-		Assert.Equal("Cheat Codes (page 1 of 1):\n\nRoom 0\nzxroom0\n\nRoom 4\nzxroom4\n\nClear hazards\nzxclear\n\n", Engine.labels[1]);
+		Assert.Equal("Cheat Codes (page 1 of 1):\n\nRoom 0\nzxlevel0\n\nRoom 4\nzxlevel4\n\nClear hazards\nzxtidy\n\n", Engine.labels[1]);
 	}
 }
