@@ -100,8 +100,11 @@ public static partial class Scenes {
 		b.headPrefab.AddComponent<Head>();
 		b.heelsPrefab = Falling(Prefab("heels", 0.375f, 0.5f));
 		b.heelsPrefab.AddComponent<Heels>();
-		b.headShowdownPrefab = Prefab("head", 0.375f, 0.75f).gameObject;
-		b.headShowdownPrefab.AddComponent<HeadShowdown>();
+		// The showdown head drops onto Henry once he breaks its platform from below.
+		Isom headShowdown = Prefab("head", 0.375f, 0.75f);
+		headShowdown.affectedByGravity = true;
+		headShowdown.gameObject.AddComponent<HeadShowdown>();
+		b.headShowdownPrefab = headShowdown.gameObject;
 		b.heelsShowdownPrefab = Prefab("heels", 0.375f, 0.5f).gameObject;
 		b.heelsShowdownPrefab.AddComponent<HeelsShowdown>();
 		Isom cretin = Prefab("cretin", 0.75f, 2f);
