@@ -135,4 +135,16 @@ public class HrokRuleTests {
 		Fresh.More("wait 10");
 		Assert.Equal("Cheat Codes (page 2 of 2):\n\nEverything\nzxeverything\n\nWear the head\nzxwithskull\n\n", Engine.labels[1]);
 	}
+
+	[Fact]
+	public void DebrisCrushesTheLivingItLandsOnButBreaksOnTheCretin() {
+		OpenFloor();
+		Isom baddie = Load(b.baddiePrefab, 2, 0, 2), cretin = Load(b.cretinPrefab, 6, 0, 6);
+		Isom onBaddie = Load(b.cretinPrefab.GetComponent<CretinOK>().debrisPrefab, 2, 3, 2);
+		Isom onCretin = Load(b.cretinPrefab.GetComponent<CretinOK>().debrisPrefab, 6, 4, 6);
+		Fresh.More("wait 1.5");
+		Assert.True(baddie == null);
+		Assert.True(onCretin == null);
+		Assert.True(cretin != null);
+	}
 }

@@ -106,4 +106,52 @@ public class ShowdownTests {
 		Fresh.More("wait 6");
 		Assert.Equal("YOU WON!\nPress Return to play again\n\nPress R to redefine keys", Engine.labels[0]);
 	}
+
+	[Fact]
+	public void TheHeadAndHeelsAttachOnlyFromTheirOwnSideOrByCheat() {
+		Showdown();
+		Henry().Place(new Vector3(1.75f, 7, 1));
+		Fresh.More("wait 0.2");
+		Henry().Place(new Vector3(7.25f, 7, 8));
+		Fresh.More("wait 0.2");
+		Assert.False(HeadShowdown.attached || HeelsShowdown.attached);
+		Fresh.More("type zxwithskull");
+		Assert.True(HeadShowdown.attached);
+		Fresh.More("type zxwithheels");
+		Assert.True(HeelsShowdown.attached);
+	}
+
+	[Fact]
+	public void OnePartGivesAn8sTantrumBothAPanicThatIsVulnerableAfter3sToAStompOnly() {
+		Showdown("type zxwithskull");
+		Assert.True(Cretin().panicking);
+		Fresh.More("wait 8");
+		Assert.False(Cretin().panicking);
+		Fresh.More("type zxwithheels");
+		Isom cretin = Find("cretin");
+		Henry().Place(cretin.coords + new Vector3(0, 2.6f, 0));
+		Fresh.More("wait 0.2");
+		Assert.False(CretinOK.vulnerable);
+		Assert.True(cretin != null);
+		Fresh.More("wait 3");
+		Assert.True(CretinOK.vulnerable);
+		Henry().Place(cretin.coords + new Vector3(0, 2.6f, 0));
+		Fresh.More("wait 0.2");
+		Assert.True(cretin == null);
+	}
+
+	[Fact]
+	public void TheCrashCheatRunsTheCrashInPlayThenItLoadsAfter10sUnlessCrashedAgain() {
+		Fresh.Run("hrok", "wait 6.1", "press return", "wait 0.2", "type zxreset", "wait 2.7");
+		Assert.True(ZXCrash.crashed && HROKGame.playing);
+		Assert.Contains("© 1982 Sinclair Research Ltd", Engine.labels);
+		Fresh.More("wait 9.8");
+		Assert.False(ZXCrash.main.loading);
+		Fresh.More("wait 0.3");
+		Assert.True(ZXCrash.main.loading);
+		Assert.Contains("LOAD \"\"", Engine.labels);
+		ZXCrash.main.Crash();
+		Assert.False(ZXCrash.main.loading);
+		Assert.True(ZXCrash.main.crashing);
+	}
 }
