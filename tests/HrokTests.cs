@@ -117,7 +117,7 @@ public class HrokTests {
 	public void APickUpIsTakenThenKeptOnLeavingTheRoomAndOpensItsDoor() {
 		Play("type zxlevel5", "wait 0.2");
 		AudioSource triumph = Fresh.Scene("game").GetComponents<AudioSource>()[1];
-		int played = triumph.plays;
+		Assert.False(triumph.isPlaying);
 		Isom head = Find("head");
 		Henry().Place(head.coords + new Vector3(0, 0, 0.75f));
 		Fresh.More("wait 0.1");
@@ -125,7 +125,7 @@ public class HrokTests {
 		Assert.True(HROKGame.gotHeadForNow && !HROKGame.gotHead);
 		Assert.NotNull(Fresh.Drawn("head icon"));
 		Assert.Equal(7, HROKGame.lives);
-		Assert.Equal(played + 1, triumph.plays);
+		Assert.True(triumph.isPlaying);
 		Henry().Place(new Vector3(7, 0, 0));
 		Fresh.More("hold down 0.04", "wait 0.2");
 		Assert.Equal(3, Room.room);

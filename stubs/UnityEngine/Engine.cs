@@ -11,7 +11,7 @@ namespace UnityEngine {
 
 	public static class Engine {
 		public const int framesPerSecond = 50;
-		public static int frameCount { get; private set; }
+		static int frameCount;
 		internal static float time;
 
 		/// <summary>The script execution order setting: lower runs earlier, 0 when unset.</summary>

@@ -22,7 +22,6 @@ namespace UnityEngine {
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return !(o == null); }
 
 		public static Object Instantiate(Object original) {
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;

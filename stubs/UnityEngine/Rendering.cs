@@ -46,11 +46,7 @@ namespace UnityEngine {
 	/// <summary>Play and Stop set isPlaying; a sound plays until it is stopped.</summary>
 	public class AudioSource : Component {
 		public bool isPlaying { get; private set; }
-		public int plays { get; private set; }
-		public void Play() {
-			isPlaying = true;
-			plays++;
-		}
+		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 	}
 

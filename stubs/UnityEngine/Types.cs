@@ -99,11 +99,11 @@ namespace UnityEngine {
 		public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
 	}
 
-	public enum KeyCode { None, Space, Return, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, L, P, R }
+	public enum KeyCode { Space, Return, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, L, P, R }
 
 	/// <summary>Keys are known by their names: "a", "1", "up", "space", "return", "escape", "-".</summary>
 	public static class Input {
-		public static string KeyName(KeyCode key) {
+		static string KeyName(KeyCode key) {
 			switch (key) {
 				case KeyCode.UpArrow: return "up";
 				case KeyCode.DownArrow: return "down";
