@@ -48,6 +48,15 @@ public static class Fresh {
 		return More(commands, output.GetStringBuilder().Length);
 	}
 
+	/// <summary>The room game's first object with that item name, or null.</summary>
+	public static Isom Find(string item) {
+		return Room.AllIsoms.Find(i => i.item == item);
+	}
+
+	public static Isom Henry() {
+		return Find("henry");
+	}
+
 	/// <summary>Equal within the engine's 1e-5, as Vector3's == has it.</summary>
 	public static void Near(Vector3 expected, Vector3 actual) {
 		Assert.True(expected == actual, expected + " != " + actual);

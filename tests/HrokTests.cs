@@ -2,10 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 public class HrokTests {
-	static Isom Find(string item) { return Room.AllIsoms.Find(i => i.item == item); }
-	static Isom Henry() { return Find("henry"); }
 	static string Labels() { return string.Join(" | ", Engine.labels); }
 
 	// From the menu into room 0, loaded.

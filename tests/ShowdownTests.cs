@@ -2,10 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 public class ShowdownTests {
-	static Isom Find(string item) { return Room.AllIsoms.Find(i => i.item == item); }
-	static Isom Henry() { return Find("henry"); }
 	static CretinOK Cretin() { return Find("cretin").GetComponent<CretinOK>(); }
 
 	// Room 8 with the key, head and heels kept, Henry immune to the cretin's charges.
