@@ -6,9 +6,9 @@ using UnityEngine;
 
 /// <summary>
 /// Runs a scene's frames from commands, one a line: "wait S", "press KEY", "hold KEY [KEY...] S",
-/// "type TEXT", "show" and "seed N"
-/// (seeds the random numbers). Prints each log line, the GUI labels whenever they change, and on show
-/// the drawn objects, each line behind the time.
+/// "type TEXT", "show" and "seed N" (seeds the random numbers). Prints each log line, the GUI
+/// labels whenever they change, and on show the drawn objects, each line behind the time. Exits
+/// with 1 on an unknown command or when a script threw.
 /// </summary>
 public class Host {
 	readonly TextWriter output;
@@ -28,7 +28,7 @@ public class Host {
 				return 1;
 			}
 		}
-		return 0;
+		return Engine.errors.Count == 0 ? 0 : 1;
 	}
 
 	public bool Do(string command) {

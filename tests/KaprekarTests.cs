@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -15,12 +16,10 @@ public class KaprekarTests {
 
 	[Fact]
 	public void ANumberOfFourEqualDigitsLogsNothing() {
-		Fresh.Start();
-		Scenes.Build("kaprekar")["kaprekar"].GetComponent<Kaprekar>().number = 1110;
-		Engine.Frame(new string[0], new string[0], "");
-		Assert.Empty(Engine.logs);
-		Engine.Frame(new string[0], new string[0], "");
-		Assert.StartsWith("# 1112 : ", Assert.Single(Engine.logs));
+		Fresh.Run("kaprekar");
+		Fresh.Scene("kaprekar").GetComponent<Kaprekar>().number = 1110;
+		Assert.Empty(Fresh.More("wait 0.02"));
+		Assert.Equal("0.04 # 1112 : 5 iterations to get 6174***", Fresh.More("wait 0.02")[0]);
 	}
 
 	[Fact]
@@ -34,12 +33,11 @@ public class KaprekarTests {
 
 	[Fact]
 	public void ANumberThatNeverReaches6174StopsAfterTwentySteps() {
-		Fresh.Start();
-		Engine.Reset();
-		new GameObject("k").AddComponent<Kaprekar>().DoNum(12345);
-		string log = Assert.Single(Engine.logs);
-		Assert.StartsWith("# 12345 !!!FAIL!!!\n", log);
-		Assert.Equal(20, log.Split("Iterate:").Length - 1);
+		Fresh.Run("kaprekar");
+		Fresh.Scene("kaprekar").GetComponent<Kaprekar>().number = 12344;
+		List<string> lines = Fresh.More("wait 0.02");
+		Assert.Equal("0.02 # 12345 !!!FAIL!!!", lines[0]);
+		Assert.Equal(20, lines.Count(l => l.StartsWith("Iterate:")));
 	}
 }
 

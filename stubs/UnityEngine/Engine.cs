@@ -1,6 +1,6 @@
 // Stand-in for the engine (not the engine itself): the frame loop the scripts rely on. The host
 // (example/) builds a scene's objects, wakes them with Wake and runs Frame once a frame with that
-// frame's keys; what the screen would show is read from labels, logs and Drawn().
+// frame's keys; what the screen would show is read from labels, onLog and Drawn().
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,7 +18,6 @@ namespace UnityEngine {
 		public static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
 		/// <summary>The labels drawn by the last frame's OnGUI calls.</summary>
 		public static readonly List<string> labels = new List<string>();
-		public static readonly List<string> logs = new List<string>();
 		/// <summary>Exceptions thrown by scripts; like the engine, the loop logs them and goes on.</summary>
 		public static readonly List<Exception> errors = new List<Exception>();
 		public static Action<string> onLog;
@@ -38,7 +37,6 @@ namespace UnityEngine {
 			nextOrder = 0;
 			executionOrder.Clear();
 			labels.Clear();
-			logs.Clear();
 			errors.Clear();
 			onLog = null;
 			objects.Clear();
@@ -101,7 +99,6 @@ namespace UnityEngine {
 		}
 
 		internal static void Log(string message) {
-			logs.Add(message);
 			if (onLog != null) onLog(message);
 		}
 
