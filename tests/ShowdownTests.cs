@@ -71,7 +71,7 @@ public class ShowdownTests {
 		Assert.True(cretin == null);
 		Assert.True(CretinOK.defeated);
 		Assert.Equal("y'all! | ZX Party | Have a", string.Join(" | ", Engine.labels));
-		Assert.Empty(Room.AllIsoms.Where(i => !new[] { "henry", "invisible block", "pushable block", "present", "death burst" }.Contains(i.item)));
+		Assert.DoesNotContain(Room.AllIsoms, i => !new[] { "henry", "invisible block", "pushable block", "present", "death burst" }.Contains(i.item));
 		Assert.Equal(11, Room.AllIsoms.Count(i => i.item == "pushable block"));
 		Fresh.More("wait 3");
 		Isom present = Find("present");
