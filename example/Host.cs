@@ -23,7 +23,7 @@ public class Host {
 		objects = Scenes.Build(scene, line => Print(line));
 		string command;
 		while ((command = commands.ReadLine()) != null) {
-			if (!Do(command.Trim())) {
+			if (!Do(command.TrimEnd('\r'))) {
 				output.WriteLine("unknown command: " + command);
 				return 1;
 			}
@@ -32,6 +32,7 @@ public class Host {
 	}
 
 	public bool Do(string command) {
+		command = command.TrimStart();
 		string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return true;
 		switch (words[0]) {
@@ -47,7 +48,7 @@ public class Host {
 				Frame(keys, keys, string.Concat(keys.Select(Typed)));
 				for (int i = 1; i < frames; i++) Frame(keys, new string[0], "");
 				return true;
-			case "type" when command.Length > 5:
+			case "type" when command.Length > 5: // TEXT is the rest of the line, spaces and all
 				foreach (char c in command.Substring(5)) {
 					string key = c == ' ' ? "space" : char.ToLowerInvariant(c).ToString();
 					Frame(new[] { key }, new[] { key }, c.ToString());
