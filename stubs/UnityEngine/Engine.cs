@@ -27,14 +27,12 @@ namespace UnityEngine {
 		static readonly List<Coroutine> routines = new List<Coroutine>();
 		static readonly List<Object> doomed = new List<Object>();
 		static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
-		static int nextOrder;
 		internal static HashSet<string> held = new HashSet<string>(), down = new HashSet<string>();
 		internal static string typed = string.Empty;
 
 		public static void Reset() {
 			frameCount = 0;
 			time = 0;
-			nextOrder = 0;
 			executionOrder.Clear();
 			labels.Clear();
 			errors.Clear();
@@ -109,7 +107,6 @@ namespace UnityEngine {
 
 		internal static void WakeComponent(Component c) {
 			if (c is not MonoBehaviour b) return;
-			b.order = nextOrder++;
 			behaviours.Add(b);
 			Send(b, "Awake");
 		}

@@ -109,7 +109,6 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Component {
 		internal bool started;
-		internal int order;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
