@@ -63,9 +63,10 @@ public class HenryOK : MonoBehaviour {
 		// relaunch.
 		if( framesGrounded > 1 || HROKGame.springy ) {
 			input = false;
-			if( HROKGame.main.jumpKey != " " && Input.GetKey( HROKGame.main.jumpKey )  ) input = true;
+			if( HROKGame.main.jumpKey != " " && HROKGame.main.jumpKey != "~" && HROKGame.main.jumpKey != "|" && Input.GetKey( HROKGame.main.jumpKey )  ) input = true;
 			if( HROKGame.main.jumpKey == " " && Input.GetKey(KeyCode.Space)  ) input = true;
 			if( HROKGame.main.jumpKey == "~" && Input.GetKey(KeyCode.Return)  ) input = true;
+			if( HROKGame.main.jumpKey == "|" && Input.GetKey(KeyCode.Backspace)  ) input = true;
 			if( input ) {
 				diff = isom.Move (new Vector3( 0, jumpVel * hsFactor, 0 ));
 				// The jump sound plays only if the move actually changed height, so blocked jumps
@@ -76,36 +77,40 @@ public class HenryOK : MonoBehaviour {
 		// Heels attached or sprint triples walking speed; the two do not stack.
 		float multFactor = HeelsShowdown.attached || HROKGame.sprint ? 3 : 1;
 		input = false;
-		if( HROKGame.main.upKey != " " && Input.GetKey( HROKGame.main.upKey )  ) input = true;
+		if( HROKGame.main.upKey != " " && HROKGame.main.upKey != "~" && HROKGame.main.upKey != "|" && Input.GetKey( HROKGame.main.upKey )  ) input = true;
 		if( HROKGame.main.upKey == " " && Input.GetKey(KeyCode.Space)  ) input = true;
 		if( HROKGame.main.upKey == "~" && Input.GetKey(KeyCode.Return)  ) input = true;
+		if( HROKGame.main.upKey == "|" && Input.GetKey(KeyCode.Backspace)  ) input = true;
 		if( Input.GetKey( KeyCode.UpArrow )  ) input = true;
 		if( input ) {
 			isom.Face( Dir.NE );
 			diff = isom.Move( Isom.OnePixelNE * multFactor );
 		}
 		input = false;
-		if( HROKGame.main.downKey != " " && Input.GetKey( HROKGame.main.downKey )  ) input = true;
+		if( HROKGame.main.downKey != " " && HROKGame.main.downKey != "~" && HROKGame.main.downKey != "|" && Input.GetKey( HROKGame.main.downKey )  ) input = true;
 		if( HROKGame.main.downKey == " " && Input.GetKey(KeyCode.Space)  ) input = true;
 		if( HROKGame.main.downKey == "~" && Input.GetKey(KeyCode.Return)  ) input = true;
+		if( HROKGame.main.downKey == "|" && Input.GetKey(KeyCode.Backspace)  ) input = true;
 		if( Input.GetKey( KeyCode.DownArrow )  ) input = true;
 		if( input ) {
 			isom.Face( Dir.SW );
 			diff = isom.Move( Isom.OnePixelSW * multFactor );
 		}
 		input = false;
-		if( HROKGame.main.leftKey != " " && Input.GetKey( HROKGame.main.leftKey )  ) input = true;
+		if( HROKGame.main.leftKey != " " && HROKGame.main.leftKey != "~" && HROKGame.main.leftKey != "|" && Input.GetKey( HROKGame.main.leftKey )  ) input = true;
 		if( HROKGame.main.leftKey == " " && Input.GetKey(KeyCode.Space)  ) input = true;
 		if( HROKGame.main.leftKey == "~" && Input.GetKey(KeyCode.Return)  ) input = true;
+		if( HROKGame.main.leftKey == "|" && Input.GetKey(KeyCode.Backspace)  ) input = true;
 		if( Input.GetKey( KeyCode.LeftArrow ) ) input = true;
 		if( input ) {
 			isom.Face( Dir.NW );
 			diff = isom.Move( Isom.OnePixelNW * multFactor );
 		}
 		input = false;
-		if( HROKGame.main.rightKey != " " && Input.GetKey( HROKGame.main.rightKey )  ) input = true;
+		if( HROKGame.main.rightKey != " " && HROKGame.main.rightKey != "~" && HROKGame.main.rightKey != "|" && Input.GetKey( HROKGame.main.rightKey )  ) input = true;
 		if( HROKGame.main.rightKey == " " && Input.GetKey(KeyCode.Space)  ) input = true;
 		if( HROKGame.main.rightKey == "~" && Input.GetKey(KeyCode.Return)  ) input = true;
+		if( HROKGame.main.rightKey == "|" && Input.GetKey(KeyCode.Backspace)  ) input = true;
 		if( Input.GetKey( KeyCode.RightArrow )  ) input = true;
 		if( input ) {
 			isom.Face( Dir.SE );

@@ -36,6 +36,13 @@ public class HrokTests {
 		Fresh.More("hold l 0.2");
 		Assert.True(Henry().coords.x > 3f);
 		Assert.Equal(Dir.SE, Henry().facing);
+		// Return and Backspace are keys too, for Henry and for the mirror baddie.
+		Fresh.Run("hrok", "wait 6.1", "press r", "type ijk", "press return", "press backspace", "wait 1.1",
+			"press return", "wait 0.2", "type zxlevel7", "wait 0.2", "hold return backspace 0.2");
+		Assert.True(Henry().coords.x > 2f && Henry().coords.y > 0f);
+		Isom mirror = Find("mirror baddie");
+		Assert.True(mirror.coords.x < 7f && mirror.coords.y > 0f);
+		Assert.Equal(Dir.NW, mirror.facing);
 	}
 
 	[Fact]

@@ -99,10 +99,19 @@ namespace UnityEngine {
 		public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
 	}
 
-	public enum KeyCode { Space, Return, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, L, P, R }
+	public enum KeyCode { Space, Return, Backspace, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, L, P, R }
 
-	/// <summary>Keys are known by their names: "a", "1", "up", "space", "return", "escape", "-".</summary>
+	/// <summary>
+	/// Keys are known by their names: "a", "1", "up", "space", "return", "escape", "-". A name that
+	/// is no key, such as "~" or " ", throws as the engine's does.
+	/// </summary>
 	public static class Input {
+		static readonly string[] namedKeys = { "space", "return", "backspace", "escape", "up", "down", "left", "right" };
+		static string Known(string name) {
+			if (name.Length == 1 ? "abcdefghijklmnopqrstuvwxyz0123456789-=[];',./\\`".IndexOf(name[0]) < 0 : Array.IndexOf(namedKeys, name) < 0)
+				throw new ArgumentException("Input Key named: " + name + " is unknown");
+			return name;
+		}
 		static string KeyName(KeyCode key) {
 			switch (key) {
 				case KeyCode.UpArrow: return "up";
@@ -113,9 +122,9 @@ namespace UnityEngine {
 			}
 		}
 		public static bool GetKey(KeyCode key) { return Engine.held.Contains(KeyName(key)); }
-		public static bool GetKey(string name) { return Engine.held.Contains(name); }
+		public static bool GetKey(string name) { return Engine.held.Contains(Known(name)); }
 		public static bool GetKeyDown(KeyCode key) { return Engine.down.Contains(KeyName(key)); }
-		public static bool GetKeyDown(string name) { return Engine.down.Contains(name); }
+		public static bool GetKeyDown(string name) { return Engine.down.Contains(Known(name)); }
 		public static bool anyKeyDown { get { return Engine.down.Count > 0; } }
 		public static string inputString { get { return Engine.typed; } }
 	}
