@@ -418,6 +418,8 @@ public class HROKGame : MonoBehaviour {
 	/// outlive a single game.
 	/// </summary>
 	public void HardReset () {
+		// A death still waiting out its delay belongs to the game that ends here.
+		StopCoroutine("HenryDie");
 		Room.main.ClearRoom();
 		lives = startingLives;
 		godMode = false;
@@ -473,7 +475,7 @@ public class HROKGame : MonoBehaviour {
 	static int gamesLost;
 	public void LoseLife () {
 		if (!playing) return;
-		StartCoroutine(HenryDie());
+		StartCoroutine("HenryDie");
 	}
 	/// <summary>
 	/// Leaving a room is what makes provisional items permanent. newRoom is not used here.

@@ -158,6 +158,10 @@ public class HrokTests {
 		Fresh.More("type zxsinglelife", "hold right 0.5", "wait 1.6");
 		Assert.False(HROKGame.playing);
 		Assert.StartsWith("GAME OVER\nPress Return to play again\n\nPress R to redefine keys | Cheat Codes (page 1 of 1)", Labels());
+		// Escape during the death's delay ends the game with it: no life lost, no room behind the menu.
+		Fresh.More("press return", "wait 0.2", "type zxlevel1", "hold right 0.04", "wait 0.2", "hold right 0.5", "press escape", "wait 1.6");
+		Assert.Equal(5, HROKGame.lives);
+		Assert.Empty(Room.AllIsoms);
 	}
 
 	[Fact]
