@@ -856,17 +856,17 @@ public class Isom : MonoBehaviour {
 		
 		// Finally move ourself
 		if (moving == Dir.SE || moving == Dir.NW) {
-			// pushCounter records this axis's move for later pushes in the same tick.
+			// pushCounter adds up this axis's moves for later pushes in the same tick.
 			this.coords += new Vector3(dist, 0f, 0f);
-			this.pushCounter.x = dist;
+			this.pushCounter.x += dist;
 		}
 		if (moving == Dir.NE || moving == Dir.SW) {
 			this.coords += new Vector3(0f, 0f, dist);
-			this.pushCounter.z = dist;
+			this.pushCounter.z += dist;
 		}
 		if (moving == Dir.Up || moving == Dir.Down) {
 			this.coords += new Vector3(0f, dist, 0f);
-			this.pushCounter.y = dist;
+			this.pushCounter.y += dist;
 		}
 
 		// Signed distance actually moved; zero when blocked.
