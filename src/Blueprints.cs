@@ -891,8 +891,8 @@ public class Blueprints : MonoBehaviour {
 				for(int z=0; z<Mathf.Min(x-2,2);z++){
 					// The drop height is 2x+4z+8. For example, x=3,z=0 gives 14 and x=8,z=1 gives
 					// 28, so the blocks further along start higher and arrive later.
-					float zHeight=x*2+z*4+8;
-					Vector3 newCoords=new Vector3(x,zHeight,8);
+					float dropHeight=x*2+z*4+8;
+					Vector3 newCoords=new Vector3(x,dropHeight,8);
 					Room.main.LoadObject(pushableBlockPrefab,newCoords);
 				}
 			}
@@ -903,10 +903,10 @@ public class Blueprints : MonoBehaviour {
 		} else {
 			for(int x=3;x<=8;x++){
 				for(int z=0; z<Mathf.Min(x-2,2);z++){
-					float zHeight=x*2+z*4+8;
+					float dropHeight=x*2+z*4+8;
 					// Mirror of the left case: x counts down the z axis as 9-x, so x=3 maps to z=6
 					// and x=8 maps to z=1.
-					Vector3 newCoords=new Vector3(1,zHeight,9-x);
+					Vector3 newCoords=new Vector3(1,dropHeight,9-x);
 					Room.main.LoadObject(pushableBlockPrefab,newCoords);
 				}
 			}

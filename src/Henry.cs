@@ -81,15 +81,15 @@ public class Henry : MonoBehaviour {
 	void Update () {
 		if (!falling && renderer.enabled) {
 
-			float vector = 0;
+			float direction = 0;
 	
 			if (Input.GetKey(KeyCode.LeftArrow)) {
-				vector = -1;
+				direction = -1;
 			} else if (Input.GetKey(KeyCode.RightArrow)) {
-				vector = 1;
+				direction = 1;
 			}
 
-			if (vector != 0) {
+			if (direction != 0) {
 
 				if (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.RightArrow)) {
 					if (!walking.isPlaying) walking.Play();
@@ -100,17 +100,17 @@ public class Henry : MonoBehaviour {
 					moveStamp = Time.time;
 					
 					float posX = transform.position.x;
-					posX += moveInc * vector;
+					posX += moveInc * direction;
 					
 					// Only the top floor, index 4, lets x pass xMin. There it is clamped to one
 					// step past edgeX, so the fall check below can trigger.
-					float isPosX = floor < 4 ? 
+					float clampedX = floor < 4 ? 
 						Mathf.Clamp(posX, xMin, xMax) :
 							Mathf.Clamp(posX, edgeX - moveInc, xMax);
 
-					if (isPosX != posX && walking.isPlaying) walking.Stop();
+					if (clampedX != posX && walking.isPlaying) walking.Stop();
 
-					transform.position = new Vector3(isPosX, floorY[floor], -1);
+					transform.position = new Vector3(clampedX, floorY[floor], -1);
 
 					// This tests the unclamped posX, so one step left of edgeX starts the fall.
 					if (posX < edgeX) {

@@ -803,14 +803,13 @@ public class Isom : MonoBehaviour {
 		// Calculate other Isoms in the way, if they're in the way either directly,
 		// or if something's pushing them thats in the way
 		foreach(Isom other in Room.AllIsoms) {
-			// The local "bounds" is the gap ahead and hides the property inside this loop. Any
-			// positive gap shorter than the move limits it, with the sign restored: a gap of 0.05
-			// moving NW turns -0.125 into -0.05.
-			float bounds = this.GetSeparation(other, moving);
-			if(bounds <= 0 || bounds >= Mathf.Abs(dist))
+			// Any positive gap ahead shorter than the move limits it, with the sign restored: a gap
+			// of 0.05 moving NW turns -0.125 into -0.05.
+			float gap = this.GetSeparation(other, moving);
+			if(gap <= 0 || gap >= Mathf.Abs(dist))
 				continue;
 			
-			dist = bounds * DirSign(moving);
+			dist = gap * DirSign(moving);
 		}
 
 		// Find anything that's in the path of this movement for us to push
