@@ -15,7 +15,7 @@ public class BaddieWanderer : MonoBehaviour
 		duration = Random.Range(0.5f, 2f);
 		isom.AnimateWalk();
 		isom.pushable = false;
-		isom.Face((Dir)UnityEngine.Random.Range(0,4));
+		isom.Face((Dir)Random.Range(0,4));
 	}
 
 	public void MoveTick ()

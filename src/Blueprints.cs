@@ -228,7 +228,7 @@ public class Blueprints : MonoBehaviour {
 			baddy.AnimateWalk();
 			// Each death block is placed 1.5 above an enemy and made pushable and subject to
 			// gravity.
-			Isom deathBlock=(Room.main.LoadObject(deathBlockPrefab,4,2.5f,7));
+			Isom deathBlock=Room.main.LoadObject(deathBlockPrefab,4,2.5f,7);
 			deathBlock.pushable=true;
 			deathBlock.affectedByGravity=true;
 			baddy=Room.main.LoadObject(baddiePrefab,2,1,6.5f,Dir.NE);
@@ -236,7 +236,7 @@ public class Blueprints : MonoBehaviour {
 			baddyMove.moves.Add(new FixedMove(true,Dir.NE,8));
 			baddyMove.moves.Add(new FixedMove(true,Dir.SW,5));
 			baddy.AnimateWalk();
-			deathBlock=(Room.main.LoadObject(deathBlockPrefab,2,2.5f,6.5f));
+			deathBlock=Room.main.LoadObject(deathBlockPrefab,2,2.5f,6.5f);
 			deathBlock.pushable=true;
 			deathBlock.affectedByGravity=true;
 			LoadDoor(0,0,7,Dir.SE);

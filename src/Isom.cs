@@ -178,12 +178,10 @@ public class Isom : MonoBehaviour {
 		}
 		private set {
 			// Snapping example: 0.4373 * 40 = 17.49, which rounds to 17, giving 0.425.
-			Vector3 val = value;
-			
 			// Sometimes we go beyond the single pixels; we snap to a 1/40th to get decent accuracy anyway
-			float x = Mathf.Round(val.x * 40f) * 0.025f;
-			float y = Mathf.Round(val.y * 40f) * 0.025f;
-			float z = Mathf.Round(val.z * 40f) * 0.025f;
+			float x = Mathf.Round(value.x * 40f) * 0.025f;
+			float y = Mathf.Round(value.y * 40f) * 0.025f;
+			float z = Mathf.Round(value.z * 40f) * 0.025f;
 			
 			_coords = new Vector3(x, y, z);
 			gameObject.name = this.item + "@ " + this.coords.ToString();

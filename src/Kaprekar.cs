@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public class Kaprekar : MonoBehaviour {
 
@@ -41,7 +42,7 @@ public class Kaprekar : MonoBehaviour {
 				msg = string.Format("# {0} : {1} iterations to get {2}***\n", origin, iterations, num) + msg;
 		}
 
-		UnityEngine.Debug.Log(msg);
+		Debug.Log(msg);
 	}
 
 	//========================================================================================================
@@ -92,15 +93,14 @@ public class Kaprekar : MonoBehaviour {
 
 	public int Sort(int num, int dir) {
 		string input = Pad(num);
-		System.Collections.Generic.List<char> list = new System.Collections.Generic.List<char>(input.ToCharArray());
+		List<char> list = new List<char>(input.ToCharArray());
 		list.Sort();
 		if(dir < 0) { list.Reverse(); }
 		string result = new string(list.ToArray());
 
 		int outVal = -1;
-		bool success = int.TryParse(result, out outVal);
 		// Returns -1 if the digits do not parse as an int.
-		if(!success) { return -1; }
+		if(!int.TryParse(result, out outVal)) { return -1; }
 		return outVal;
 	}
 }

@@ -260,8 +260,7 @@ public class Room : MonoBehaviour {
 		if(x < 0 || z < 0 || x >= floorLayout[0].Length || z >= floorLayout.Length) { return "!"; }
 
 		// String indexing rearrangement
-		string tmp = floorLayout[(floorLayout.Length-1)-z];
-		return tmp[x].ToString();
+		return floorLayout[(floorLayout.Length-1)-z][x].ToString();
 	}
 
 	public static int CheckDoorExit(Isom mover) {
