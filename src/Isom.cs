@@ -249,9 +249,9 @@ public class Isom : MonoBehaviour {
 	/// <param name="pos">Position.</param>
 	public static Vector3 SnapCoords(Vector3 pos) {
 		// Example: 0.3 * 8 = 2.4, which rounds to 2, giving 0.25.
-		pos.x = Mathf.Round(pos.x * 8.0f) * 0.125f;
-		pos.y = Mathf.Round(pos.y * 8.0f) * 0.125f;
-		pos.z = Mathf.Round(pos.z * 8.0f) * 0.125f;
+		pos.x = Mathf.Round(pos.x * 8.0f) * PixelWorldSize;
+		pos.y = Mathf.Round(pos.y * 8.0f) * PixelWorldSize;
+		pos.z = Mathf.Round(pos.z * 8.0f) * PixelWorldSize;
 		return pos;
 	}
 
@@ -705,7 +705,7 @@ public class Isom : MonoBehaviour {
 	/// </summary>
 	void Land(float landingVelocity) {
 		// Snap to a pixel, because area of collision's unknown and weird
-		coords = new Vector3(this.coords.x, Mathf.Round(this.coords.y * 8f) * 0.125f, this.coords.z);
+		coords = new Vector3(this.coords.x, Mathf.Round(this.coords.y * 8f) * PixelWorldSize, this.coords.z);
 		if(OnLand != null) {
 			OnLand(landingVelocity);
 		}
