@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the room game's jobs rest on, on objects loaded from the hrok scene's prefabs.</summary>
+/// <summary>The rules the room game rests on, on objects loaded from the hrok scene's prefabs.</summary>
 public class HrokRuleTests {
 	static Blueprints b { get { return Blueprints.main; } }
 
